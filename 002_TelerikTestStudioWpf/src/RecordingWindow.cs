@@ -9,7 +9,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using ArtOfTest.Common;
 using ArtOfTest.Common.Win32;
-using ArtOfTest.Common.Win32.NativeMethods;
 using ArtOfTest.WebAii.Design.ProjectModel;
 using ArtOfTest.WebAii.Silverlight;
 using ArtOfTest.WebAii.Wpf;
