@@ -228,8 +228,9 @@ namespace ArtOfTest.WebAii.Design.UI
 	public class StepsFilterToolStripHost : ToolStripControlHost
 	{
 		public StepsFilterToolStripHost()
-			: base(new TextBox())
+			: base(new Panel())
 		{
+			Control.Controls.Add(new TextBox { Dock = DockStyle.Fill });
 		}
 	}
 

@@ -473,8 +473,14 @@ namespace ArtOfTest.Common.Design.UI.RecordingSurface
 
 		public abstract void Bind(IntPtr hwnd, object native, int hostId);
 
+		/// <summary>
+		/// Detaches the recorded window and hides the recorder and its highlights.
+		/// </summary>
 		public virtual void UnBind()
 		{
+			VisualTreeHost target = RecordingSurface == null ? null : RecordingSurface.RecordingTarget as VisualTreeHost;
+			if (target != null)
+				target.Detach(false);
 			if (FloatingRecorder != null)
 				FloatingRecorder.Hide();
 			if (OverlayDrawSurface != null)
@@ -504,11 +510,6 @@ namespace ArtOfTest.Common.Design.UI.RecordingSurface
 		protected virtual void ToggleRecording(bool recordingState)
 		{
 			IsRecording = recordingState;
-		}
-
-		public void AddToProjectElements(List<ITargetElement> selectedNodes)
-		{
-			OnAddToProjectElements(selectedNodes);
 		}
 
 		protected TranslationManager SynchronizeTranslatorGroups(TranslationManager manager, IEnumerable<string> disabledGroupNames)
