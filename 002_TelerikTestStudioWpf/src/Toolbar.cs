@@ -237,6 +237,7 @@ namespace Telerik.TestStudio.Wpf
         private void unbindbutton_Click(object sender, EventArgs e)
         {
             _editingTest.TestCase.DataInfo.Clear();
+            InitData();
         }
 
 	    private void ApplicationLaunched(IAutomationHost host, string error)

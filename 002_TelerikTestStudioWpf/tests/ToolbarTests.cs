@@ -103,6 +103,8 @@ namespace Telerik.TestStudio.Wpf.Tests
 
 			UnBind.PerformClick();
 			Assert.IsFalse(_test.IsDataDriven);
+			Assert.AreEqual("(none)", DataBindButton.Text);
+			Assert.IsFalse(UnBind.Enabled);
 		}
 
 		[TestMethod]
