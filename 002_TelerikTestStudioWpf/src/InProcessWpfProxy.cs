@@ -81,7 +81,7 @@ namespace Telerik.TestStudio.Wpf
                     }
                     else
                     {
-                        serialized = ArtOfTest.WebAii.Silverlight.ObjectSerializer.Serialize(real.GetType(), real);
+                        serialized = ObjectToString(real, true, property.Type);
                     }
 
                     // a list automation peer is not deserialized into a an AutomationPeer object, it is returned as collection of peers
