@@ -238,9 +238,11 @@ namespace Telerik.TestStudio.Wpf
                     continue;
                 }
 
-                // The client-relative point is passed unchanged; only the containment check above
-                // uses screen coordinates.
-                result = _services.ElementFromPoint((UIElement)hwndSource.RootVisual, new System.Windows.Point(x, y));
+                // The screen point is made relative to the popup's own client origin, since the
+                // popup's root is hit-tested in its own coordinates.
+                Point popupOffset = Point.Empty;
+                User32.ClientToScreen(popup, ref popupOffset);
+                result = _services.ElementFromPoint((UIElement)hwndSource.RootVisual, new System.Windows.Point(screenX - popupOffset.X, screenY - popupOffset.Y));
                 if(result != null)
                 {
                     return result;
