@@ -32,6 +32,7 @@ namespace Telerik.TestStudio.Wpf
 
 	    private ArtOfTest.WebAii.Design.ProjectModel.IWebAiiTest _editingTest;
 	    private ArtOfTest.WebAii.Design.UI.ITestEditorControl _testEditorControl;
+	    private EventHandler<ArtOfTest.WebAii.Design.EventArguments.TestEventArg> _testClosed;
 	    private ArtOfTest.WebAii.Design.UI.VsToolStrip vsToolStrip1;
 	    private System.Windows.Forms.ToolStripButton addCodeBehind;
 	    private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
@@ -60,18 +61,21 @@ namespace Telerik.TestStudio.Wpf
 
 		    // The object casts compare references, so the toolbar closes only when this exact test
 		    // case is closed.
-		    testEditorControl.IUIProject.TestClosed += (snd, args) => {
+		    _testClosed = (snd, args) => {
 			    if ((object)args.Test == (object)_editingTest.TestCase)
 				    this.Close();
 		    };
+		    testEditorControl.IUIProject.TestClosed += _testClosed;
 	    }
 
 	    /// <summary>
-	    /// UIMonitor is a static singleton, so its delegate keeps this form reachable and called
-	    /// until the handler is removed here.
+	    /// UIMonitor is a static singleton and the project outlives the toolbar, so their delegates
+	    /// keep this form reachable and called until the handlers are removed here.
 	    /// </summary>
 	    protected override void OnClosing(System.ComponentModel.CancelEventArgs e) {
 		    UIMonitor.Instance.UIStateChanged -= OnUIStateChanged;
+		    if (_testClosed != null)
+			    _testEditorControl.IUIProject.TestClosed -= _testClosed;
 		    base.OnClosing(e);
 	    }
 
@@ -181,12 +185,6 @@ namespace Telerik.TestStudio.Wpf
             System.CodeDom.CodeMemberMethod codeMethod = _editingTest.TestCase.GenerateOneWayCode(language,
                 false, selectedUnitTestType, utSelector.DataFileName, out referencesToAdd, true);
 
-            // Iterate all references and add them to project (if any)
-            foreach (string reference in referencesToAdd)
-            {
-                _testEditorControl.AddReference(_testEditorControl.GetProject(_editingTest.TestCase.Project.ProjectFileFullPath), reference);
-            }
-
             // Check if codeMethod is null, then conversion has failed badly
             if (codeMethod == null)
                 return;
@@ -201,6 +199,12 @@ namespace Telerik.TestStudio.Wpf
 
                 if (dr == System.Windows.Forms.DialogResult.No)
                     return;
+            }
+
+            // Iterate all references and add them to project (if any)
+            foreach (string reference in referencesToAdd)
+            {
+                _testEditorControl.AddReference(_testEditorControl.GetProject(_editingTest.TestCase.Project.ProjectFileFullPath), reference);
             }
 
             // Handle special case for conversion of test being DD
