@@ -36,7 +36,7 @@ namespace ArtOfTest.WebAii.Core
 		}
 	}
 
-	public class Manager
+	public class Manager : IDisposable
 	{
 		public Manager(Settings settings)
 		{
@@ -76,6 +76,17 @@ namespace ArtOfTest.WebAii.Core
 		internal void AttachApplication(WpfApplication application)
 		{
 			ActiveApplication = application;
+		}
+
+		/// <summary>
+		/// Closes the browser and lets go of the application this manager started; it must be
+		/// started again before it launches another.
+		/// </summary>
+		public void Dispose()
+		{
+			ActiveBrowser = null;
+			ActiveApplication = null;
+			IsStarted = false;
 		}
 
 		void EnsureStarted()

@@ -17,16 +17,18 @@ namespace TestProject8
             settings.Web.DefaultBrowser = BrowserType.FireFox;
 
             // This Manager is built from its own settings rather than the base class's, so the
-            // Firefox choice applies only here.
-            Manager manager = new Manager(settings);
+            // Firefox choice applies only here. Disposing it closes the browser it launched, also
+            // when navigation throws.
+            using (Manager manager = new Manager(settings))
+            {
+                manager.Start();
 
-            manager.Start();
+                // Opens the browser type set in the settings, so that setting must precede
+                // construction.
+                manager.LaunchNewBrowser();
 
-            // Opens the browser type set in the settings, so that setting must precede
-            // construction.
-            manager.LaunchNewBrowser();
-
-            manager.ActiveBrowser.NavigateTo("http://www.abcnews.com", true);
+                manager.ActiveBrowser.NavigateTo("http://www.abcnews.com", true);
+            }
         }
     }
 }
