@@ -121,18 +121,26 @@ namespace Telerik.TestStudio.Wpf
 			ArtOfTest.WebAii.Wpf.ProcessViewModel pvm = listBox1.SelectedItem as ArtOfTest.WebAii.Wpf.ProcessViewModel;
 			if (pvm != null)
 			{
-				string fullpath = pvm.FullPath;
-				// The file is loaded reflection-only, so its metadata can be read without running
-				// its code.
-				System.Reflection.Assembly assemblyToCheck = System.Reflection.Assembly.ReflectionOnlyLoadFrom(pvm.FullPath);
-				// WPF 3.0 and 3.5 also run on CLR 2.0, so a "v2.0" image runtime covers every
-				// pre-4.0 WPF program.
-				if (assemblyToCheck != null
-				&& assemblyToCheck.ImageRuntimeVersion.StartsWith("v2.0"))
+				try
 				{
-					fullpath = GetValidApplicationPath(pvm.FullPath);
+					string fullpath = pvm.FullPath;
+					// The file is loaded reflection-only, so its metadata can be read without running
+					// its code.
+					System.Reflection.Assembly assemblyToCheck = System.Reflection.Assembly.ReflectionOnlyLoadFrom(pvm.FullPath);
+					// WPF 3.0 and 3.5 also run on CLR 2.0, so a "v2.0" image runtime covers every
+					// pre-4.0 WPF program.
+					if (assemblyToCheck != null
+					&& assemblyToCheck.ImageRuntimeVersion.StartsWith("v2.0"))
+					{
+						fullpath = GetValidApplicationPath(pvm.FullPath);
+					}
+					_appPath.Text = fullpath;
 				}
-				_appPath.Text = fullpath;
+				catch(Exception ex)
+				{
+					// A file that cannot be loaded or copied leaves the path unchanged.
+					TraceInfo.TestStudio.ReportException(ex, "Selecting the WPF application was unsuccessful.");
+				}
 			}
 		}
 
@@ -221,7 +229,18 @@ namespace Telerik.TestStudio.Wpf
 				string fileName = dlg.FileName;
 				if (validWpfApp) MessageBoxes.ShowWarningDialog("It is not a valid Wpf Application!");
 				else if (assemblyToCheck.ImageRuntimeVersion == "v2.0.50727")
+				{
+					try
+					{
 						fileName = GetValidApplicationPath(fileName);
+					}
+					catch(Exception ex)
+					{
+						// A copy that fails leaves the path unchanged.
+						TraceInfo.TestStudio.ReportException(ex, "Copying the WPF application was unsuccessful.");
+						return;
+					}
+				}
 
 				_appPath.Text = fileName;
 			}
