@@ -34,8 +34,9 @@ namespace Telerik.TestStudio.Wpf
             _test = test;
             RefreshList();
            	// Setting Text raises TextChanged, which sets the initial validity icon and
-           	// _pathInError.
+           	// _pathInError; an empty path changes no text, so the handler is called here too.
            	_appPath.Text = _test.WpfAppPath;
+           	_appPath_TextChanged(null, null);
            	useDefaultWPFAppPathCheckBox.IsChecked = _test.UseDefaultWpfAppPath;
 			_recordWinState.IsChecked = test.Project.UserSettings.RecordWpfWindowStateChanged;
 			defaultPath.Text = Orchestrator.Current.ActiveSettings.DefaultWPFApplication;
@@ -94,7 +95,7 @@ namespace Telerik.TestStudio.Wpf
 		        // resolving a shortcut is reported below, and the path is left unchanged.
 		        string filePath = files[0]; //get the first one
 
-		        if(Path.GetExtension(filePath).Equals(".lnk"))
+		        if(Path.GetExtension(filePath).Equals(".lnk", StringComparison.OrdinalIgnoreCase))
 		        {
 					// The shortcut is resolved to its target through the Shell COM object, so the
 					// path box gets the program rather than the .lnk file.
@@ -365,11 +366,10 @@ namespace Telerik.TestStudio.Wpf
 			// check for valid target process
             if (_pathInError && prompt == System.Windows.Forms.DialogResult.OK)
 			{
-				// The message shows the test's saved path, expanded when possible, not the text
-				// currently in the box.
-				string path = _test.ExpandedWpfAppPath;
+				// The message shows the path currently in the box, expanded when possible.
+				string path = System.Environment.ExpandEnvironmentVariables(_appPath.Text);
 				if (string.IsNullOrEmpty(path))
-					path = _test.WpfAppPath;
+					path = _appPath.Text;
 
 				string extra = string.IsNullOrEmpty(path) ? string.Empty : " ("+path+")";
 				string message = string.Format("Path is not valid{0}. Are you sure you want to continue?", extra);
