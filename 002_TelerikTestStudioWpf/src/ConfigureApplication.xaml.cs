@@ -366,10 +366,8 @@ namespace Telerik.TestStudio.Wpf
 			// check for valid target process
             if (_pathInError && prompt == System.Windows.Forms.DialogResult.OK)
 			{
-				// The message shows the path currently in the box, expanded when possible.
+				// The message shows the path currently in the box, expanded.
 				string path = System.Environment.ExpandEnvironmentVariables(_appPath.Text);
-				if (string.IsNullOrEmpty(path))
-					path = _appPath.Text;
 
 				string extra = string.IsNullOrEmpty(path) ? string.Empty : " ("+path+")";
 				string message = string.Format("Path is not valid{0}. Are you sure you want to continue?", extra);
