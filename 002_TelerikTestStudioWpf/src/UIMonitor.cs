@@ -2,9 +2,9 @@ using System;
 
 namespace Telerik.TestStudio.Wpf {
 	public class UIMonitor {
-		private static UIMonitor _instane = new UIMonitor();
+		private static UIMonitor _instance = new UIMonitor();
 
-		public static UIMonitor Instance => _instane;
+		public static UIMonitor Instance => _instance;
 
 		/// <summary>
 		/// Starts with a no-op handler, so raising never needs a null check.
