@@ -46,7 +46,7 @@ namespace Telerik.TestStudio.Wpf
 
         #region Methods
 
-        private static string ExtractArgumentsFromLink(string linkFilePath)
+        private static string ExtractTargetFromLink(string linkFilePath)
         {
 			//Support "dragging" for shortcuts to WPF apps
 			Type t = Type.GetTypeFromProgID("Shell.Application");
@@ -99,7 +99,7 @@ namespace Telerik.TestStudio.Wpf
 		        {
 					// The shortcut is resolved to its target through the Shell COM object, so the
 					// path box gets the program rather than the .lnk file.
-					filePath = ExtractArgumentsFromLink(filePath);
+					filePath = ExtractTargetFromLink(filePath);
 		        }
 		        this._appPath.Text = filePath;
 
@@ -187,7 +187,7 @@ namespace Telerik.TestStudio.Wpf
 
 		private void listBox1_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			_btnSelectApp.IsEnabled = (listBox1.SelectedItem == null) ? false : true;
+			_btnSelectApp.IsEnabled = listBox1.SelectedItem != null;
 		}
 
 		private void browseBtn_Click(object sender, RoutedEventArgs e)
@@ -205,7 +205,7 @@ namespace Telerik.TestStudio.Wpf
 			if (result == true)
 			{
 				//check if the application is valid WPF app
-				bool validWpfApp = true;
+				bool notWpfApp = true;
 				System.Reflection.Assembly assemblyToCheck = null;
 				try
 				{
@@ -221,14 +221,14 @@ namespace Telerik.TestStudio.Wpf
 					{
 						if (assemblyName.FullName.Contains("PresentationFramework"))	// and it is a WPF app
 						{
-							validWpfApp = false;
+							notWpfApp = false;
 							break;
 						}
 					}
 				}
 
 				string fileName = dlg.FileName;
-				if (validWpfApp) MessageBoxes.ShowWarningDialog("It is not a valid Wpf Application!");
+				if (notWpfApp) MessageBoxes.ShowWarningDialog("It is not a valid Wpf Application!");
 				else if (assemblyToCheck.ImageRuntimeVersion == "v2.0.50727")
 				{
 					try
