@@ -137,7 +137,7 @@ namespace Telerik.TestStudio.Wpf
 
 			// The surface needs the target handle, so it is created only after EnableSurface has
 			// built the overlay.
-			_recordingSurface = new WpfRecordingSurface(this, (IntPtr) hwnd);
+			_recordingSurface = new WpfRecordingSurface(this, hwnd);
 
 
 			((RecordingWindow)_recordingSurface.RecordingTarget).ManagedProxy.PublishKnownControlTypes(ArtOfTest.WebAii.Silverlight.FrameworkElement.GetKnownControlTypes(ArtOfTest.Common.TechnologyType.XamlApplication));
@@ -173,7 +173,7 @@ namespace Telerik.TestStudio.Wpf
 				new EventHandler<ArtOfTest.WebAii.Design.EventArguments.SilverlightMouseMovedEventArgs>(_recordingSurface_MouseMove);
 
 			_recordingSurface.XamlCommand += new
-				EventHandler<ArtOfTest.WebAii.Design.EventArguments.XamlCommandEventArgs>(_recordingSurface_SilverlightCommand);
+				EventHandler<ArtOfTest.WebAii.Design.EventArguments.XamlCommandEventArgs>(_recordingSurface_XamlCommand);
 			
 			_recordingSurface.AppRefreshed += new EventHandler<ArtOfTest.Common.GenericEventArgs<IApplication>>(_recordingSurface_AppRefreshed);
 
@@ -301,7 +301,7 @@ namespace Telerik.TestStudio.Wpf
 			this.TranslatorMatchCache.RequestMatch();
 		}
 
-        void _recordingSurface_SilverlightCommand(object sender, ArtOfTest.WebAii.Design.EventArguments.XamlCommandEventArgs e)
+        void _recordingSurface_XamlCommand(object sender, ArtOfTest.WebAii.Design.EventArguments.XamlCommandEventArgs e)
         {
 			//We have commands returned inspite of the fact that we are not recording
 			// so first check for that.
@@ -435,7 +435,7 @@ namespace Telerik.TestStudio.Wpf
 			base.UnBind();
 			this.IsRecording = false;
 			_recordingSurface.MouseMove -= new EventHandler<ArtOfTest.WebAii.Design.EventArguments.SilverlightMouseMovedEventArgs>(_recordingSurface_MouseMove);
-			_recordingSurface.XamlCommand -= new EventHandler<ArtOfTest.WebAii.Design.EventArguments.XamlCommandEventArgs>(_recordingSurface_SilverlightCommand);
+			_recordingSurface.XamlCommand -= new EventHandler<ArtOfTest.WebAii.Design.EventArguments.XamlCommandEventArgs>(_recordingSurface_XamlCommand);
 			_recordingSurface.AppRefreshed -= new EventHandler<ArtOfTest.Common.GenericEventArgs<IApplication>>(_recordingSurface_AppRefreshed);
 			// The handler is removed before the count drops, so the shared hook never calls into
 			// an unbound instance.
@@ -471,7 +471,7 @@ namespace Telerik.TestStudio.Wpf
 		{
 			if (typeof(ArtOfTest.WebAii.Design.Extensibility.IInspectWebSettings).IsAssignableFrom(desc.GetType()))
 			{
-				((ArtOfTest.WebAii.Design.Extensibility.IInspectWebSettings)(object)desc).InspectWebSettings(UserSettings);
+				((ArtOfTest.WebAii.Design.Extensibility.IInspectWebSettings)desc).InspectWebSettings(UserSettings);
 			}
 			
 			desc.ElementDescriptors = ElementsGenerator.CreateElementsForDescriptor(_recordingSurface.RecordingWindow.CurrentApp, desc, out locations);
@@ -521,18 +521,17 @@ namespace Telerik.TestStudio.Wpf
 			{
 				List<HighlightInfo> targetRects = new List<HighlightInfo>();
 
-				System.Drawing.Rectangle right;
+				System.Drawing.Rectangle rect;
 				foreach (var target in elements)
 				{
 					// Independent elements are skipped because they have no live rectangle in the
 					// visual tree.
 					if (target.ParsedElement.ParsingType != ParsedElementType.Independent)
 					{
-						right = System.Drawing.Rectangle.Empty;
+						rect = System.Drawing.Rectangle.Empty;
 
-						ITargetElement activeElement = target;
-						ArtOfTest.WebAii.Silverlight.FrameworkElement siblingElement = (ArtOfTest.WebAii.Silverlight.FrameworkElement)(object)target;
-						System.Drawing.RectangleF bounds = siblingElement.GetRectangle();
+						ArtOfTest.WebAii.Silverlight.FrameworkElement xamlElement = (ArtOfTest.WebAii.Silverlight.FrameworkElement)target;
+						System.Drawing.RectangleF bounds = xamlElement.GetRectangle();
 						System.Drawing.Point p = System.Drawing.Point.Empty;
 						//We need to take the mouse position and figure out the difference between
 						// the app window and the mouse position and that is our localized coordinates
@@ -549,12 +548,12 @@ namespace Telerik.TestStudio.Wpf
 						// rectangle and are not highlighted.
 						if (float.IsInfinity(bounds.Height) || float.IsInfinity(bounds.Width)
 							|| float.IsNaN(bounds.Height) || float.IsNaN(bounds.Width))
-							right = System.Drawing.Rectangle.Empty;
+							rect = System.Drawing.Rectangle.Empty;
 						else
-							right = System.Drawing.Rectangle.Round(bounds);
+							rect = System.Drawing.Rectangle.Round(bounds);
 
-						if (right != System.Drawing.Rectangle.Empty)
-							targetRects.Add(new HighlightInfo(activeElement, right, null));
+						if (rect != System.Drawing.Rectangle.Empty)
+							targetRects.Add(new HighlightInfo(target, rect, null));
 					}
 				}
 
