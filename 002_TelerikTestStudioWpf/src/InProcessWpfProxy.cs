@@ -339,10 +339,6 @@ namespace Telerik.TestStudio.Wpf
                     {
                         objType = ArtOfTest.WebAii.Silverlight.ObjectConverter.MapRealType(obj.GetType());
                     }
-                    // The null-coalescing assignment creates the delegate only when the marshalled
-                    // path is taken.
-                    Action mapAction = null;
-
                     var peer = Activator.CreateInstance(objType) as ArtOfTest.WebAii.Silverlight.IAutomationPeer;
                     // A DependencyObject may only be read on its dispatcher's thread, so the
                     // conversion is marshalled there when called from another thread;
@@ -353,7 +349,7 @@ namespace Telerik.TestStudio.Wpf
                     }
                     else
                     {
-                        _techSpecific.DispatcherInvoke(((DependencyObject)obj).Dispatcher, mapAction ?? (mapAction = () => ((ArtOfTest.WebAii.Silverlight.IPeerConverter)peer).FromRealObject(obj)), new object[0]);
+                        _techSpecific.DispatcherInvoke(((DependencyObject)obj).Dispatcher, (Action)(() => ((ArtOfTest.WebAii.Silverlight.IPeerConverter)peer).FromRealObject(obj)), new object[0]);
                     }
 
                     // serialize the result

@@ -131,9 +131,7 @@ namespace Telerik.TestStudio.Wpf
         {
             get
             {
-                WpfWindowNode wn = new WpfWindowNode(Window.Caption);
-
-                return wn;
+                return new WpfWindowNode(Window.Caption);
             }
         }
 
